@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Data-only asset holding the icon, title, and text sections; it has no behavior.
+/// </summary>
+public class Readme : ScriptableObject
+{
+    public Texture2D icon;
+    public string title;
+    public Section[] sections;
+    public bool loadedLayout;
+
+    [System.Serializable]
+    public class Section
+    {
+        public string heading, text, linkText, url;
+    }
+}

@@ -232,6 +232,7 @@ public class Game : MonoBehaviour
 
     private void Finish()
     {
+        _isFinish = true;
         _camera.enabled = false;
         // WinAnim is set before Die, so Die still counts the death and explodes the player, but
         // starts neither coroutine because the state is no longer Game.

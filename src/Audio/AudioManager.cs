@@ -79,6 +79,8 @@ namespace Audio
             Debug.Log($"DataSaver.LoadSoundVol() {DataSaver.LoadSoundVol()}");
             SetSfxVolume(DataSaver.LoadSoundVol());
             SetMusicVolume(DataSaver.LoadMusicVol());
+            MuteSfx(DataSaver.LoadSound());
+            MuteMusic(DataSaver.LoadMusic());
             
             Inited = true;
         }

@@ -32,6 +32,11 @@ namespace UI
             {
                 _settingsExitBtn.OnClick += Exit;
             }
+            if (_settingsSliderSens != null)
+            {
+                _settingsSliderSens.value = Saver.DataSaver.GetCamSens();
+                _settingsSliderSens.onValueChanged.AddListener(SensChange);
+            }
         }
 
         private void ResetFromStart()

@@ -89,8 +89,8 @@ public class Game : MonoBehaviour
         // Passing Die means an expired countdown costs a life, like any other death.
         _countdownTimer.Init(Die);
         _timerUI.Init(_countdownTimer);
-        _timerUI.StartTimer();
         _countdownTimer.Start(_timerSeconds);
+        _timerUI.StartTimer();
         _countCurrentLives = _countStartLives;
         Audio.AudioManager.Instance.PlayMusic(Enums.AudioSoundKey.GameTheme);
     }

@@ -217,17 +217,12 @@ public static class Level
     private static AudioManager.Sound Sound(AudioSoundKey key, bool isMusic, float volume) =>
         new AudioManager.Sound { Key = key, Clip = new AudioClip(key.ToString()), IsMusic = isMusic, Volume = volume };
 
-    private static GameObject UI(string name, Transform parent, Vector3 position = default)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        go.transform.SetParent(parent);
-        go.transform.position = position;
-        return go;
-    }
+    private static GameObject UI(string name, Transform parent, Vector3 position = default) =>
+        Make(name, parent, position, true, typeof(RectTransform));
 
-    private static GameObject Make(string name, Transform parent = null, Vector3 position = default, bool active = true)
+    private static GameObject Make(string name, Transform parent = null, Vector3 position = default, bool active = true, params System.Type[] components)
     {
-        var go = new GameObject(name);
+        var go = new GameObject(name, components);
         go.transform.SetParent(parent);
         go.transform.position = position;
         go.SetActive(active);

@@ -227,6 +227,7 @@ public class Game : MonoBehaviour
         // Each respawn restarts the full countdown. Player also listens to OnRespawn and does the
         // teleport.
         _countdownTimer.Start(_timerSeconds);
+        _timerUI.StartTimer();
         Debug.Log("Respawn");
     }
 

@@ -148,6 +148,11 @@ public class GameTests : World
         Play("wait 2");
         Assert.True(Alive);
         Assert.Equal("20", Text("Countdown"));
+        var slider = Get<Slider>("CountdownSlider");
+        Assert.True(slider.gameObject.activeSelf);
+        Assert.InRange(slider.value, 19.5f, 20f);
+        Play("wait 1");
+        Assert.InRange(slider.value, 18.5f, 19.5f);
     }
 
     [Fact]

@@ -111,6 +111,7 @@ public class Player : MonoBehaviour
 		float horizontalLookInput = Input.GetAxisRaw(MouseXInput);
 
 		Vector3 lookInputVector = new Vector3(horizontalLookInput, verticalLookInput, 0f); 
+		lookInputVector *= Saver.DataSaver.GetCamSens();
 		// Look input counts only while the cursor is locked, which happens only in the Game state.
 		if (Cursor.lockState != CursorLockMode.Locked)
 		{

@@ -264,6 +264,17 @@ public class GameTests : World
     }
 
     [Fact]
+    public void SensitivityScalesHowFarLookInputTurnsTheCamera()
+    {
+        StartGame();
+        var camera = Get<ExampleCharacterCamera>("GameCamera");
+        Play("axis Mouse X 30", "wait 0.02", "axis Mouse X 0");
+        Assert.Equal(0.866f, camera.PlanarDirection.z, 3);
+        Play("press Escape", "slider EscSensSlider 2", "press Escape", "axis Mouse X 30", "wait 0.02", "axis Mouse X 0");
+        Assert.Equal(0f, camera.PlanarDirection.z, 3);
+    }
+
+    [Fact]
     public void SettingsChangeTheMixerAndMuteAndSurviveARestart()
     {
         Play("slider MenuSensSlider 3", "slider MenuMusicSlider 0.2", "slider MenuSoundSlider 0", "click MenuMusicMute");

@@ -88,14 +88,14 @@ public static class Level
         banner.AddComponent<UIPositionAnimator>().With("_uiElement", banner.transform).With("_targetTransform", UI("HudBannerTarget", hud.transform).transform)
             .With("_y", true).With("_startOnAwake", true);
 
-        var skip = Button("SkipButton", canvas.transform);
+        var skip = Button("SkipButton", canvas.transform, KeyCode.Space);
         skip.gameObject.SetActive(false);
         var spinner = UI("SkipSpinner", skip.transform);
         spinner.AddComponent<UIRotateAnimator>().With("_uiElement", spinner.transform).With("_targetRotate", new Vector3(0f, 0f, -360f))
             .With("_loops", -1).With("_loopType", DG.Tweening.LoopType.Incremental).With("_startOnAwake", true);
 
         var menu = Settings("Menu", canvas.transform, false);
-        var play = Button("PlayButton", menu.transform, KeyCode.Return);
+        var play = Button("PlayButton", menu.transform);
         play.gameObject.AddComponent<UIScaleAnimator>().With("_uiElement", play.transform).With("_targetScale", new Vector3(1.1f, 1.1f, 1f))
             .With("_loops", -1).With("_loopType", DG.Tweening.LoopType.Yoyo).With("_startOnAwake", true);
         var escape = Settings("Esc", canvas.transform, true);

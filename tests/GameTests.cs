@@ -65,7 +65,7 @@ public class GameTests : World
     [Fact]
     public void EscapeSkipsTheCutscene()
     {
-        Play("press Return", "press Escape");
+        Play("click PlayButton", "press Escape");
         Assert.True(Get<Camera>("GameCamera").enabled);
         Assert.False(Obj("SkipButton").activeSelf);
         Assert.False(Open("EscPopup"));
@@ -317,7 +317,6 @@ public class GameTests : World
     [Fact]
     public void ButtonKeysClickAndLabelTheirKey()
     {
-        Assert.Equal("Return", Text("PlayButtonKey"));
         ButtonUI button = null;
         Host.Build(() =>
         {
@@ -329,6 +328,12 @@ public class GameTests : World
         Assert.Equal("Esc", Get<TextMeshProUGUI>("Back").text);
         Play("press Escape", "press Space");
         Assert.Equal(1, clicks);
+        Play("click PlayButton");
+        Assert.Equal("Space", Text("SkipButtonKey"));
+        Play("press Space");
+        Assert.True(Get<Camera>("GameCamera").enabled);
+        Play("press Return", "wait 0.1");
+        Assert.Equal(("GameTheme", true), (Music.clip.name, Music.isPlaying));
     }
 
     [Fact]

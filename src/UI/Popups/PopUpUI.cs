@@ -102,10 +102,10 @@ namespace UI.Popups
                 Initialize();
             }
 
-            // A hard show snaps the popup visible without animation and leaves _isClosed and
-            // OnOpen untouched.
+            // A hard show snaps the popup visible without animation and leaves OnOpen untouched.
             if (isHard)
             {
+                _isClosed = false;
                 _canvasGroup.alpha = 1;
                 _canvasGroup.blocksRaycasts = true;
                 _canvasGroup.interactable = true;

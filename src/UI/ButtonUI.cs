@@ -37,7 +37,7 @@ namespace UI
         {
             _button = GetComponent<Button>();
             // Clicks from the UI go through onClick, so interactable false suppresses them; the
-            // keyboard path in Update does not check interactable or whether the button is active.
+            // keyboard path in Update checks interactable too, but not whether the button is active.
             _button.onClick.AddListener(Click);
             EnableKey();
         }
@@ -49,7 +49,7 @@ namespace UI
             if (!_keyboardKeyNotEmpty)
                 return;
 
-            if (Input.GetKeyDown(_keyboardKey))
+            if (Input.GetKeyDown(_keyboardKey) && _button.interactable)
             {
                 Click();
             }

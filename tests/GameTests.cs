@@ -328,6 +328,9 @@ public class GameTests : World
         Assert.Equal("Esc", Get<TextMeshProUGUI>("Back").text);
         Play("press Escape", "press Space");
         Assert.Equal(1, clicks);
+        button.SetInteractable(false);
+        Play("press Escape");
+        Assert.Equal(1, clicks);
         Play("click PlayButton");
         Assert.Equal("Space", Text("SkipButtonKey"));
         Play("press Space");
@@ -348,6 +351,12 @@ public class GameTests : World
         Assert.Equal(0f, menu.alpha);
         Assert.False(Pointer.Click(Obj("MenuExitButton")));
         Assert.False(Host.QuitRequested);
+        var lose = Get<PopUpUI>("LosePopup");
+        lose.Show(true);
+        lose.Hide();
+        Play("wait 0.5");
+        Assert.Equal(0f, Get<CanvasGroup>("LosePopup").alpha);
+        Assert.False(Pointer.Click(Obj("LoseRestartButton")));
     }
 
     [Fact]

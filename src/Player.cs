@@ -173,7 +173,7 @@ public class Player : MonoBehaviour
 	public void Respawn(Transform teleportTo)
 	{
 		_characterController.Motor.SetPositionAndRotation(teleportTo.transform.position, teleportTo.transform.rotation);
-		_camera.SetFollowTransform(transform);
+		_camera.SetFollowTransform(_characterController.CameraFollowPoint);
 		
 		
 		_explodeFX.SetActive(false);

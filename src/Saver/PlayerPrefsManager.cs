@@ -44,11 +44,7 @@ namespace Saver
         
         #region float
 
-        /// <summary>
-        /// The value parameter is an int, so only whole numbers can be stored even though it is
-        /// written as a float.
-        /// </summary>
-        public static void SaveFloat(string key, int value)
+        public static void SaveFloat(string key, float value)
         {
             PlayerPrefs.SetFloat(key, value);
             PlayerPrefs.Save();

@@ -12,7 +12,7 @@ namespace UI.Animation
         protected override void Awake()
         {
             // The starting scale is captured before any tween runs, so a restart can reset to it.
-            _initScale = transform.localScale;
+            _initScale = _uiElement.localScale;
             
             if (_startOnAwake)
             {
@@ -27,7 +27,7 @@ namespace UI.Animation
                 Tweener.Kill();
                 // Resets the scale before starting again so repeated starts do not compound from a
                 // scale left mid-tween.
-                transform.localScale = _initScale;
+                _uiElement.localScale = _initScale;
             }
             
             Tweener = _uiElement.DOScale(_targetScale, _duration)

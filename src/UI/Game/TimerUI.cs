@@ -32,9 +32,8 @@ namespace UI.Game
             _totalTime = _countdownTimer.GetRemainingTime();
             if (_text != null)
             {
-                // Truncates for the first frame, while Update rounds up, so 4.5 shows 4 and then
-                // 5.
-                _text.text = ((int)_totalTime).ToString();
+                // Rounds up like Update, so 4.5 shows 5 from the first frame.
+                _text.text = Mathf.CeilToInt(_totalTime).ToString();
             }
             
             if (_uiSlider != null)

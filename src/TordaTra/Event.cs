@@ -48,7 +48,7 @@ namespace TordaTra
 
         private void DoubleSubscriptionCheck(Action subscriber)
         {
-            if (subscribers.Contains(subscriber)) ThrowSubscribeException();
+            if (subscribers.Contains(subscriber)) LogDuplicateSubscription();
         }
     }
 
@@ -90,7 +90,7 @@ namespace TordaTra
 
         private void DoubleSubscriptionCheck(Action<T> subscriber)
         {
-            if (subscribers.Contains(subscriber)) ThrowSubscribeException();
+            if (subscribers.Contains(subscriber)) LogDuplicateSubscription();
         }
     }
 
@@ -132,7 +132,7 @@ namespace TordaTra
 
         private void DoubleSubscriptionCheck(Action<T1, T2> subscriber)
         {
-            if (subscribers.Contains(subscriber)) ThrowSubscribeException();
+            if (subscribers.Contains(subscriber)) LogDuplicateSubscription();
         }
     }
 
@@ -174,7 +174,7 @@ namespace TordaTra
 
         private void DoubleSubscriptionCheck(Action<T1, T2, T3> subscriber)
         {
-            if (subscribers.Contains(subscriber)) ThrowSubscribeException();
+            if (subscribers.Contains(subscriber)) LogDuplicateSubscription();
         }
     }
 
@@ -194,9 +194,9 @@ namespace TordaTra
 
 
         /// <summary>
-        /// Only logs; despite the name, nothing is thrown and the caller keeps going.
+        /// Only logs; nothing is thrown and the caller keeps going.
         /// </summary>
-        protected void ThrowSubscribeException()
+        protected void LogDuplicateSubscription()
         {
             Debug.LogException(new Exception("Event duplicate subscription detected: " + name));
         }

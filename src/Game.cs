@@ -222,7 +222,7 @@ public class Game : MonoBehaviour
         Events.OnChangeLivesCount.Call(_countCurrentLives);
     }
     
-    private void Respawn(Transform transform)
+    private void Respawn(Transform point)
     {
         // Each respawn restarts the full countdown. Player also listens to OnRespawn and does the
         // teleport.

@@ -206,7 +206,7 @@ public class Player : MonoBehaviour
 		Audio.AudioManager.Instance.PlaySfxSound(Enums.AudioSoundKey.Bee);
 	}
 
-	public void TrowPlayer(Transform transform)
+	public void TrowPlayer(Transform target)
 	{
 		// The motor is off during the throw so the coroutine can place the character directly
 		// without the motor fighting it.
@@ -216,7 +216,7 @@ public class Player : MonoBehaviour
 		}
 		Vector3 startPos = _characterController.Motor.transform.position;
 		
-		StartCoroutine(ThrowWithSinusoid(startPos, transform.position));
+		StartCoroutine(ThrowWithSinusoid(startPos, target.position));
 	}
 	
 	private IEnumerator ThrowWithSinusoid(Vector3 startPos, Vector3 targetPos)

@@ -36,7 +36,7 @@ namespace Destroyable
             _levels[5] = _objects5;
         }
 
-        public void ExplodeByPlayer(Transform transform1)
+        public void ExplodeByPlayer(Transform player)
         {
             if(!isActiveAndEnabled) return;
             // Once every stage has been passed, further hits do nothing.

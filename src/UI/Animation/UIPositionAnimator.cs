@@ -25,9 +25,9 @@ namespace UI.Animation
             
             // Only the flagged axes move to the target, the others keep this object's own
             // position; z is always 0.
-            var vector3 = new Vector3(_x? _targetTransform.position.x : transform.position.x, _y? _targetTransform.position.y : transform.position.y);
+            var targetPosition = new Vector3(_x? _targetTransform.position.x : transform.position.x, _y? _targetTransform.position.y : transform.position.y);
 
-            Tweener = _uiElement.DOMove(vector3, _duration)
+            Tweener = _uiElement.DOMove(targetPosition, _duration)
                 .SetEase(_easeType)
                 .SetLoops(_loops, _loopType)
                 .OnComplete(Complete);

@@ -56,11 +56,10 @@ namespace UI.Game
                 // Rounds up so the label reads 1 until the timer actually reaches zero.
                 _text.text = Mathf.CeilToInt(_totalTime).ToString();
             }
-            var remainingTime = _countdownTimer.GetRemainingTime();
 
             if (_uiSlider != null)
             {
-                _uiSlider.value = remainingTime;
+                _uiSlider.value = _totalTime;
             }
 
             // On finish the slider is hidden, but the label keeps updating.
